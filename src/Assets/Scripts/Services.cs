@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Services
+{
+    public static GameManager gameManager;
+    public static Player player;
+}
