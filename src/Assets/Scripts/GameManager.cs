@@ -82,6 +82,7 @@ public class GameManager : MonoBehaviour
     private void GameOver()
     {
         Time.timeScale = 0;
+        state = State.GameOver;
         gameOverScreen.SetActive(true);
         gameOverScreen.GetComponentInChildren<TextMeshProUGUI>().text = "GAME OVER - You survived for " + gameTime.ToString() + " seconds. Pess eSC to quit";
     }
