@@ -70,7 +70,7 @@ public class Level
         Art(egg, "sprite").transform.localScale = new Vector3(0.5f, 0.5f, 1);
         Serialize(egg.AddComponent<RoachEgg>(), ("roachPrefab", roach), ("hatchAudio", Sound(egg, "hatch")));
 
-        var camera = Make("Main Camera", null, 0, 0);
+        var camera = Make("Main Camera");
         camera.tag = "MainCamera";
         camera.transform.localPosition = new Vector3(0, 0, -10);
         camera.AddComponent<Camera>();
