@@ -95,13 +95,14 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             Collider2D[] colliders = Colliders();
+            Dictionary<Collider2D, Rigidbody2D> bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 body.velocity.y -= 9.81f * body.gravityScale * dt;
                 body.transform.position += (Vector3)(body.velocity * dt);
-                foreach (Collider2D mine in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body))
+                foreach (Collider2D mine in colliders.Where(c => !c.isTrigger && bodies[c] == body))
                 {
-                    foreach (Collider2D other in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != body))
+                    foreach (Collider2D other in colliders.Where(c => !c.isTrigger && bodies[c] != body))
                     {
                         PushOut(body, mine.bounds, other.bounds);
                     }
@@ -116,7 +117,7 @@ namespace UnityEngine
                     Collider2D b = colliders[j];
                     bool trigger = a.isTrigger || b.isTrigger;
                     var (x, y) = Overlap(a.bounds, b.bounds);
-                    if (a.attachedRigidbody == b.attachedRigidbody || MathF.Min(x, y) <= (trigger ? 0 : -Skin))
+                    if (bodies[a] == bodies[b] || MathF.Min(x, y) <= (trigger ? 0 : -Skin))
                     {
                         continue;
                     }
