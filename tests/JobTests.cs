@@ -109,6 +109,19 @@ public class JobTests
         Assert.True(eggs[0] == null);
         Assert.True(eggs[1].GetComponentInChildren<SpriteRenderer>().transform.localScale.x > eggs[2].GetComponentInChildren<SpriteRenderer>().transform.localScale.x);
         Assert.Single(Object.FindObjectsOfType<Roach>());
+
+        int laidInTheLastSecond = 0;
+        while (Time.time < 100)
+        {
+            Run(0.02f);
+            var laid = Object.FindObjectsOfType<RoachEgg>();
+            laidInTheLastSecond += Time.time > 99 ? laid.Length : 0;
+            foreach (var spawned in laid.Concat<Component>(Object.FindObjectsOfType<Roach>()))
+            {
+                Object.Destroy(spawned.gameObject);
+            }
+        }
+        Assert.InRange(laidInTheLastSecond, 1, 3);
     }
 
     [Fact]

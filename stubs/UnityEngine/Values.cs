@@ -97,6 +97,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp(float value, float min, float max) => MathF.Min(MathF.Max(value, min), max);
+        public static float Max(float a, float b) => MathF.Max(a, b);
     }
 
     public static class Random

@@ -26,7 +26,7 @@ public class RoachSpawner : MonoBehaviour
         // Spwan a Roach when timer is equal to the spawn increment time.
         if (spawnTimer >= SPAWN_INCREMENT)
         {
-            SPAWN_INCREMENT -= 0.05f;
+            SPAWN_INCREMENT = Mathf.Max(SPAWN_INCREMENT - 0.05f, 0.5f);
             SpawnEgg();
             spawnTimer = 0;
         }
