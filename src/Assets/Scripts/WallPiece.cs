@@ -49,13 +49,13 @@ public class WallPiece : MonoBehaviour
 
     void SetThickness(float newThickness)
     {
-        Vector3 playerPosition = wallPiece.localScale;
-        playerPosition.y = newThickness;
-        wallPiece.localScale = playerPosition;
+        Vector3 vector = wallPiece.localScale;
+        vector.y = newThickness;
+        wallPiece.localScale = vector;
 
-        playerPosition = wallPiece.localPosition;
-        playerPosition.y = -wallPiece.localScale.y * 0.5f;
-        wallPiece.localPosition = playerPosition;
+        vector = wallPiece.localPosition;
+        vector.y = -wallPiece.localScale.y * 0.5f;
+        wallPiece.localPosition = vector;
 
         m_MeshRenderer.material.mainTextureScale = new Vector2(1f, newThickness / 0.33f);
     }
