@@ -134,11 +134,11 @@ public class Player : MonoBehaviour
         if (Input.GetKeyUp(KeyCode.UpArrow))    { upKey.BeUnPressed(); }
         if (Input.GetKeyUp(KeyCode.DownArrow))  { downKey.BeUnPressed(); }
 
-        KeyInfo lastestKey = GetLastestKey();
+        KeyInfo latestKey = GetLatestKey();
 
-        if (lastestKey != null)
+        if (latestKey != null)
         {
-            directionalInput = lastestKey.direction;
+            directionalInput = latestKey.direction;
         }
         else
         {
@@ -205,8 +205,8 @@ public class Player : MonoBehaviour
     /// <summary>
     /// Get the key on the key board that is latest to be pressed.
     /// </summary>
-    /// <returns>The lastest key pressed or null</returns>
-    KeyInfo GetLastestKey()
+    /// <returns>The latest key pressed or null</returns>
+    KeyInfo GetLatestKey()
     {
         float maxTime = 0;
         KeyInfo maxTimeInfo = null;
