@@ -124,7 +124,7 @@ public class Roach : MonoBehaviour
     void AddForceInRandomDirection()
     {
         Vector2 randomDirection = Random.insideUnitCircle;
-        m_Rigidbody.AddForce(randomDirection * 10f, ForceMode2D.Impulse);
+        m_Rigidbody.AddForce(randomDirection * Services.gameManager.ROACH_SPEED, ForceMode2D.Impulse);
         m_SpriteRenderer.transform.up = Vector3.Normalize((Vector3)randomDirection - m_SpriteRenderer.transform.position);
     }
 
